@@ -59,7 +59,7 @@ namespace App
 
         }
 
-        private void webOnEndNavigating(object sender, WebNavigatingEventArgs s)
+        private void webOnEndNavigating(object sender, WebNavigatedEventArgs s)
         {
 
 
