@@ -132,7 +132,7 @@ namespace Host
                     tabs.CurrentPage = tabs.Children.Single(page => page.GetType().Name == argument);
                 }
                 else if (command[0] == "go")
-                    Screen().Last().LogicalDescendants().OfType<WebView>().Select(web => browsers[web]).Single().Load(argument, WebNavigationEvent.NewPage);
+                    screen.LogicalDescendants().OfType<WebView>().Select(web => browsers[web]).Single().Load(argument, WebNavigationEvent.NewPage);
                 else if (command[0] == "back" && !Application.Current.MainPage.SendBackButtonPressed())
                     return;
                 else if (command[0] == "offline" || command[0] == "online")
