@@ -31,8 +31,14 @@ namespace Host
         /// <summary>Runs the queue until it is empty and no async operation is left, or one waits on an alert.</summary>
         public void RunUntilIdle(Func<bool> waitsOnAlert)
         {
-            while (queue.TryTake(out var action, operations > 0 && !waitsOnAlert() ? 100 : 0) || (operations > 0 && !waitsOnAlert()))
-                action?.Invoke();
+            while (true)
+            {
+                var waiting = operations > 0 && !waitsOnAlert();
+                if (queue.TryTake(out var action, waiting ? 100 : 0))
+                    action();
+                else if (!waiting)
+                    return;
+            }
         }
 
         public void BeginInvokeOnMainThread(Action action) => queue.Add(action);
@@ -68,14 +74,14 @@ namespace Host
         public Browser(WebView web)
         {
             this.web = web;
-            web.PropertyChanged += (s, e) => { if (e.PropertyName == WebView.SourceProperty.PropertyName) Load(StartUrl, WebNavigationEvent.NewPage); };
+            web.PropertyChanged += (s, e) => { if (e.PropertyName == WebView.SourceProperty.PropertyName) Load(SourceUrl, WebNavigationEvent.NewPage); };
             web.ReloadRequested += (s, e) => Load(Url, WebNavigationEvent.Refresh);
             web.GoBackRequested += (s, e) => Load(history[history.Count - 2], WebNavigationEvent.Back);
             web.EvalRequested += (s, e) => Console.WriteLine("eval " + e.Script);
-            Load(StartUrl, WebNavigationEvent.NewPage);
+            Load(SourceUrl, WebNavigationEvent.NewPage);
         }
 
-        string StartUrl => ((UrlWebViewSource)web.Source).Url;
+        string SourceUrl => ((UrlWebViewSource)web.Source).Url;
         public string Url => history.LastOrDefault();
 
         public void Load(string url, WebNavigationEvent kind) => Device.BeginInvokeOnMainThread(() =>
@@ -132,7 +138,7 @@ namespace Host
                     tabs.CurrentPage = tabs.Children.Single(page => page.GetType().Name == argument);
                 }
                 else if (command[0] == "go")
-                    screen.LogicalDescendants().OfType<WebView>().Select(web => browsers[web]).Single().Load(argument, WebNavigationEvent.NewPage);
+                    screen.Descendants().OfType<WebView>().Select(web => browsers[web]).Single().Load(argument, WebNavigationEvent.NewPage);
                 else if (command[0] == "back" && !Application.Current.MainPage.SendBackButtonPressed())
                     return;
                 else if (command[0] == "offline" || command[0] == "online")
@@ -150,9 +156,6 @@ namespace Host
                 page = page is NavigationPage navigation ? navigation.CurrentPage : (page as TabbedPage)?.CurrentPage;
             }
         }
-
-        static IEnumerable<Element> LogicalDescendants(this Element element) =>
-            ((IElementController)element).LogicalChildren.SelectMany(child => new[] { child }.Concat(child.LogicalDescendants()));
 
         static bool Visible(Element element) =>
             element == null || (!(element is VisualElement visual) || visual.IsVisible) && Visible(element.Parent);
@@ -185,7 +188,7 @@ namespace Host
                 rendered = false;
                 foreach (var page in Screen())
                     ((IVisualElementController)page).IsPlatformEnabled = true;
-                foreach (var web in Screen().Last().LogicalDescendants().OfType<WebView>().Where(web => !browsers.ContainsKey(web)))
+                foreach (var web in Screen().Last().Descendants().OfType<WebView>().Where(web => !browsers.ContainsKey(web)))
                 {
                     browsers[web] = new Browser(web);
                     rendered = true;
