@@ -88,15 +88,16 @@ namespace App
                 Broswer.Eval("const branding = document.getElementsByClassName(\"site-branding tagline-position-below\"); while (branding.length > 0) branding[0].remove();");
                 // Removing target="_blank" keeps these links inside this WebView.
                 Broswer.Eval("Array.from(document.querySelectorAll('a[target=\"_blank\"]')).forEach(link => link.removeAttribute('target')); ");
-                // Everything after the last '/' with "tel:" removed counts as a phone number. For
-                // "tel:021555" the text after the slash is the same string, and 021555 is left.
+                // For a tel: address, everything after the last '/' with "tel:" removed counts as a
+                // phone number. For "tel:021555" the text after the slash is the same string, and
+                // 021555 is left.
                 var index = s.Url.LastIndexOf('/');
                 var url = s.Url.Substring(index + 1).Replace("tel:", "");
                 var chatsup = url.Contains("dkp");
-                // An empty tail, as from a URL ending in '/', or a tail containing "dkp", stops
-                // here without dialing. The non-short-circuit '|' evaluates both sides, which is
-                // harmless because both are plain bools.
-                if (url == "" | chatsup == true)
+                // Any other address, an empty tail, as from a URL ending in '/', or a tail
+                // containing "dkp", stops here without dialing. The non-short-circuit '|' evaluates
+                // every side, which is harmless because all are plain bools.
+                if (!s.Url.StartsWith("tel:", StringComparison.OrdinalIgnoreCase) | url == "" | chatsup == true)
                 {
                     return;
                 }

@@ -74,14 +74,14 @@ namespace App
                 Broswer.Eval("const heading = document.evaluate('/html/body/div[1]/div/div/div/main/article/div/h2[2]', document, null, XPathResult.FIRST_ORDERED_NODE_TYPE, null).singleNodeValue;heading.remove();");
                 Broswer.Eval("const paragraph = document.evaluate('/html/body/div[1]/div/div/div/main/article/div/p[2]', document, null, XPathResult.FIRST_ORDERED_NODE_TYPE, null).singleNodeValue;paragraph.remove();");
                 Broswer.Eval("Array.from(document.querySelectorAll('a[target=\"_blank\"]')).forEach(link => link.removeAttribute('target')); ");
-                // The text after the last '/' is taken as a phone number once "tel:" is stripped;
-                // a URL ending in '/' gives an empty string and returns early.
+                // For a tel: address, the text after the last '/' is taken as a phone number once
+                // "tel:" is stripped; any other address, or one ending in '/', returns early.
                 var urll = s.Url;
                 int idx = urll.LastIndexOf('/');
                 string sub_data = s.Url.Substring(idx + 1).Replace("tel:", "");
                 // Segments containing "dkp" are treated as ordinary pages and never dialed.
                 bool contains_data = sub_data.Contains("dkp");
-                if (sub_data == "" | contains_data)
+                if (!urll.StartsWith("tel:", StringComparison.OrdinalIgnoreCase) | sub_data == "" | contains_data)
                 {
                     return;
                 }

@@ -63,14 +63,14 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("home", "https://www.shop.example/", false)]
-        [InlineData("MainPage", "https://www.shop.example/product-category/accessories/md/", false)]
-        [InlineData("garanti", "https://www.warranty-shop.example/guarantee/", true)]
-        [InlineData("contactus", "https://www.contact-site.example/contact/", true)]
-        public void SiteLinkToTelDialsAndBringsBackTheStartPage(string tab, string startUrl, bool dialsAnyTail)
+        [InlineData("home", "https://www.shop.example/")]
+        [InlineData("MainPage", "https://www.shop.example/product-category/accessories/md/")]
+        [InlineData("garanti", "https://www.warranty-shop.example/guarantee/")]
+        [InlineData("contactus", "https://www.contact-site.example/contact/")]
+        public void SiteLinkToTelDialsAndBringsBackTheStartPage(string tab, string startUrl)
         {
             var output = Run($"tab {tab}\ngo tel:021/\ngo tel:dkp021\ngo https://site.example/0215\ngo tel:0912\n");
-            Assert.Equal(dialsAnyTail ? "call 0215 call 0912" : "call 0912", Lines(output, "call "));
+            Assert.Equal("call 0912", Lines(output, "call "));
             Assert.EndsWith($"  Broswer: {startUrl}\n", output);
         }
 
