@@ -73,6 +73,10 @@ namespace App {
             {   
                 await global::Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", ex.Message, "Ok");
             }
+            finally
+            {
+                httpClient.Dispose();
+            }
 
             return null;
         }
@@ -99,6 +103,10 @@ namespace App {
             catch (Exception ex)
             {
                 await global::Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", ex.Message, "Ok");
+            }
+            finally
+            {
+                httpClient.Dispose();
             }
 
             return null;
