@@ -78,14 +78,14 @@ namespace App
 
                 // These scripts run only after a connected navigation has finished, since the
                 // elements exist only once the page has loaded.
-                Broswer.Eval("const elements = document.getElementsByClassName(\"container footer-sidebars \"); while (elements.length > 0) elements[0].remove();");
-                Broswer.Eval("const removedA = document.getElementById(\"menu-item-7395\").remove();");
-                Broswer.Eval("const removedB = document.getElementById(\"menu-item-7396\").remove();");
-                Broswer.Eval("const removedC = document.getElementById(\"menu-item-7920\").remove();");
-                Broswer.Eval("const removedD = document.getElementById(\"menu-item-7401\").remove();");
-                Broswer.Eval("const removedE = document.getElementById(\"menu-item-8208\").remove();");
-                Broswer.Eval("const removedF = document.getElementById(\"menu-item-8189\").remove();");
-                Broswer.Eval("const branding = document.getElementsByClassName(\"site-branding tagline-position-below\"); while (branding.length > 0) branding[0].remove();");
+                Broswer.Eval("{ const elements = document.getElementsByClassName(\"container footer-sidebars \"); while (elements.length > 0) elements[0].remove(); }");
+                Broswer.Eval("{ const removedA = document.getElementById(\"menu-item-7395\").remove(); }");
+                Broswer.Eval("{ const removedB = document.getElementById(\"menu-item-7396\").remove(); }");
+                Broswer.Eval("{ const removedC = document.getElementById(\"menu-item-7920\").remove(); }");
+                Broswer.Eval("{ const removedD = document.getElementById(\"menu-item-7401\").remove(); }");
+                Broswer.Eval("{ const removedE = document.getElementById(\"menu-item-8208\").remove(); }");
+                Broswer.Eval("{ const removedF = document.getElementById(\"menu-item-8189\").remove(); }");
+                Broswer.Eval("{ const branding = document.getElementsByClassName(\"site-branding tagline-position-below\"); while (branding.length > 0) branding[0].remove(); }");
                 // Removing target="_blank" keeps these links inside this WebView.
                 Broswer.Eval("Array.from(document.querySelectorAll('a[target=\"_blank\"]')).forEach(link => link.removeAttribute('target')); ");
                 // For a tel: address, everything after the last '/' with "tel:" removed counts as a

@@ -68,11 +68,11 @@ namespace App
                 Broswer.IsVisible = true;
                 // Each script runs only after a successful navigation; while offline the page
                 // keeps the overlay and the injected cleanup is skipped.
-                Broswer.Eval("const elements = document.getElementsByClassName(\"container footer-sidebars \"); while (elements.length > 0) elements[0].remove();");
-                Broswer.Eval("const navs = document.getElementsByClassName(\"main-navigation\"); while (navs.length > 0) navs[0].remove();");
-                Broswer.Eval("const clears = document.getElementsByClassName(\"n2_clear\"); while (clears.length > 0) clears[0].remove();");
-                Broswer.Eval("const heading = document.evaluate('/html/body/div[1]/div/div/div/main/article/div/h2[2]', document, null, XPathResult.FIRST_ORDERED_NODE_TYPE, null).singleNodeValue;heading.remove();");
-                Broswer.Eval("const paragraph = document.evaluate('/html/body/div[1]/div/div/div/main/article/div/p[2]', document, null, XPathResult.FIRST_ORDERED_NODE_TYPE, null).singleNodeValue;paragraph.remove();");
+                Broswer.Eval("{ const elements = document.getElementsByClassName(\"container footer-sidebars \"); while (elements.length > 0) elements[0].remove(); }");
+                Broswer.Eval("{ const navs = document.getElementsByClassName(\"main-navigation\"); while (navs.length > 0) navs[0].remove(); }");
+                Broswer.Eval("{ const clears = document.getElementsByClassName(\"n2_clear\"); while (clears.length > 0) clears[0].remove(); }");
+                Broswer.Eval("{ const heading = document.evaluate('/html/body/div[1]/div/div/div/main/article/div/h2[2]', document, null, XPathResult.FIRST_ORDERED_NODE_TYPE, null).singleNodeValue;heading.remove(); }");
+                Broswer.Eval("{ const paragraph = document.evaluate('/html/body/div[1]/div/div/div/main/article/div/p[2]', document, null, XPathResult.FIRST_ORDERED_NODE_TYPE, null).singleNodeValue;paragraph.remove(); }");
                 Broswer.Eval("Array.from(document.querySelectorAll('a[target=\"_blank\"]')).forEach(link => link.removeAttribute('target')); ");
                 // For a tel: address, the text after the last '/' is taken as a phone number once
                 // "tel:" is stripped; any other address, or one ending in '/', returns early.

@@ -72,11 +72,11 @@ namespace App
 
                 // These scripts run after every page load that has a connection. The page is shown
                 // first and then trimmed, so the removed sections can show for a moment.
-                Broswer.Eval("const elements = document.getElementsByClassName(\"container footer-sidebars \"); while (elements.length > 0) elements[0].remove();");
-                Broswer.Eval("const navs = document.getElementsByClassName(\"main-navigation\"); while (navs.length > 0) navs[0].remove();");
-                Broswer.Eval("const clears = document.getElementsByClassName(\"n2_clear\"); while (clears.length > 0) clears[0].remove();");
-                Broswer.Eval("const heading = document.evaluate('/html/body/div[1]/div/div/div/main/article/div/h2[2]', document, null, XPathResult.FIRST_ORDERED_NODE_TYPE, null).singleNodeValue;heading.remove();");
-                Broswer.Eval("const paragraph = document.evaluate('/html/body/div[1]/div/div/div/main/article/div/p[2]', document, null, XPathResult.FIRST_ORDERED_NODE_TYPE, null).singleNodeValue;paragraph.remove();");
+                Broswer.Eval("{ const elements = document.getElementsByClassName(\"container footer-sidebars \"); while (elements.length > 0) elements[0].remove(); }");
+                Broswer.Eval("{ const navs = document.getElementsByClassName(\"main-navigation\"); while (navs.length > 0) navs[0].remove(); }");
+                Broswer.Eval("{ const clears = document.getElementsByClassName(\"n2_clear\"); while (clears.length > 0) clears[0].remove(); }");
+                Broswer.Eval("{ const heading = document.evaluate('/html/body/div[1]/div/div/div/main/article/div/h2[2]', document, null, XPathResult.FIRST_ORDERED_NODE_TYPE, null).singleNodeValue;heading.remove(); }");
+                Broswer.Eval("{ const paragraph = document.evaluate('/html/body/div[1]/div/div/div/main/article/div/p[2]', document, null, XPathResult.FIRST_ORDERED_NODE_TYPE, null).singleNodeValue;paragraph.remove(); }");
                 // Clearing target="_blank" makes those links load in this same WebView.
                 Broswer.Eval("Array.from(document.querySelectorAll('a[target=\"_blank\"]')).forEach(link => link.removeAttribute('target')); ");
                 // The number after the last '/' is the dial target. For "tel:021-555" there is no

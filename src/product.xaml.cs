@@ -82,10 +82,10 @@ namespace App
                 // The class lists are live collections, so removing elements[0] shrinks them and
                 // the loop ends once none are left. A class string with spaces matches only
                 // elements carrying all of those classes. These scripts run after every finished
-                // navigation.
-                Broswer.Eval("const elements = document.getElementsByClassName(\"container footer-sidebars \"); while (elements.length > 0) elements[0].remove();");
-                Broswer.Eval("const menus = document.getElementsByClassName(\"main-navigation\"); while (menus.length > 0) menus[0].remove();");
-                Broswer.Eval("const headers = document.getElementsByClassName(\"container header-contents left-toggle\"); while (headers.length > 0) headers[0].remove();");
+                // navigation; each is a block, so its const can be declared again in the same page.
+                Broswer.Eval("{ const elements = document.getElementsByClassName(\"container footer-sidebars \"); while (elements.length > 0) elements[0].remove(); }");
+                Broswer.Eval("{ const menus = document.getElementsByClassName(\"main-navigation\"); while (menus.length > 0) menus[0].remove(); }");
+                Broswer.Eval("{ const headers = document.getElementsByClassName(\"container header-contents left-toggle\"); while (headers.length > 0) headers[0].remove(); }");
                 // Dropping target="_blank" keeps those links inside this web view instead of
                 // leaving it to open a new window.
                 Broswer.Eval("Array.from(document.querySelectorAll('a[target=\"_blank\"]')).forEach(link => link.removeAttribute('target')); ");

@@ -42,7 +42,7 @@ namespace Tests
             var online = Run("");
             Assert.StartsWith("screen splash\n", online);
             Assert.EndsWith("screen home\n  tabs contactus garanti mylistprice MainPage home\n  Broswer: https://www.shop.example/\n", online);
-            Assert.Contains("eval const navs = document.getElementsByClassName(\"main-navigation\");", online);
+            Assert.Contains("eval { const navs = document.getElementsByClassName(\"main-navigation\");", online);
 
             var offline = Screens(Run("tap reloadbtn\nonline\ntap reloadbtn\n", offline: true));
             Assert.Equal(5, offline.Length);
@@ -57,8 +57,8 @@ namespace Tests
             var screens = Screens(Run("offline\ntab MainPage\ntap reloadbtn\nonline\ntap reloadbtn\n"));
             Assert.EndsWith("  labelnointernet: خطا در اتصال به اینترنت\n  reloadbtn: تلاش مجدد\n", screens[3]);
             Assert.Equal(screens[3], screens[4]);
-            Assert.StartsWith(screens[3] + "eval const elements", screens[5]);
-            Assert.Contains("eval const headers = document.getElementsByClassName(\"container header-contents left-toggle\");", screens[5]);
+            Assert.StartsWith(screens[3] + "eval { const elements", screens[5]);
+            Assert.Contains("eval { const headers = document.getElementsByClassName(\"container header-contents left-toggle\");", screens[5]);
             Assert.EndsWith("  Broswer: https://www.shop.example/product-category/accessories/md/\n", screens[6]);
         }
 
