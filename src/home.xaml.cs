@@ -1,13 +1,14 @@
 using System;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 using Plugin.Connectivity;
 using Plugin.Messaging;
 
 
 namespace App
 {
-    [Xamarin.Forms.Xaml.XamlCompilationAttribute(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public partial class home : Xamarin.Forms.ContentPage
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class home : ContentPage
     {
 
         public home()

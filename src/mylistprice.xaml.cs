@@ -9,8 +9,8 @@ namespace App {
     using Xamarin.Forms.Xaml;
     
     
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public partial class mylistprice : global::Xamarin.Forms.ContentPage {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class mylistprice : ContentPage {
         
         public mylistprice() {
             this.InitializeComponent();
@@ -71,7 +71,7 @@ namespace App {
             }
             catch (Exception ex)
             {   
-                await global::Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", ex.Message, "Ok");
+                await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "Ok");
             }
             finally
             {
@@ -102,7 +102,7 @@ namespace App {
             }
             catch (Exception ex)
             {
-                await global::Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", ex.Message, "Ok");
+                await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "Ok");
             }
             finally
             {

@@ -5,9 +5,7 @@ using Plugin.Connectivity;
 
 using Plugin.Messaging;
 
-using System;
 using Xamarin.Essentials;
-using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 
