@@ -37,7 +37,7 @@ namespace App
                 Device.BeginInvokeOnMainThread(async () =>
                 {
                     var exit = await DisplayAlert("خروج", "آیا میخواهید خارج شوید ؟", "بله", "خیر").ConfigureAwait(false);
-                    if (exit == true)
+                    if (exit)
                     {
                         System.Diagnostics.Process.GetCurrentProcess().CloseMainWindow();
                     }
@@ -92,19 +92,19 @@ namespace App
                 // phone number. For "tel:021555" the text after the slash is the same string, and
                 // 021555 is left.
                 var index = s.Url.LastIndexOf('/');
-                var url = s.Url.Substring(index + 1).Replace("tel:", "");
-                var chatsup = url.Contains("dkp");
+                var number = s.Url.Substring(index + 1).Replace("tel:", "");
+                var hasDkp = number.Contains("dkp");
                 // Any other address, an empty tail, as from a URL ending in '/', or a tail
                 // containing "dkp", stops here without dialing. The non-short-circuit '|' evaluates
                 // every side, which is harmless because all are plain bools.
-                if (!s.Url.StartsWith("tel:", StringComparison.OrdinalIgnoreCase) | url == "" | chatsup == true)
+                if (!s.Url.StartsWith("tel:", StringComparison.OrdinalIgnoreCase) | number == "" | hasDkp)
                 {
                     return;
                 }
                 var phoneDialer = CrossMessaging.Current.PhoneDialer;
                 if (phoneDialer.CanMakePhoneCall)
                 {
-                    phoneDialer.MakePhoneCall(url);
+                    phoneDialer.MakePhoneCall(number);
                     // After dialing, the contact page is loaded again so the view leaves the tel:
                     // address.
                     Broswer.Source = "https://www.contact-site.example/contact/";

@@ -76,19 +76,18 @@ namespace App
                 Broswer.Eval("Array.from(document.querySelectorAll('a[target=\"_blank\"]')).forEach(link => link.removeAttribute('target')); ");
                 // For a tel: address, the text after the last '/' is taken as a phone number once
                 // "tel:" is stripped; any other address, or one ending in '/', returns early.
-                var urll = s.Url;
-                int idx = urll.LastIndexOf('/');
-                string sub_data = s.Url.Substring(idx + 1).Replace("tel:", "");
+                int index = s.Url.LastIndexOf('/');
+                string number = s.Url.Substring(index + 1).Replace("tel:", "");
                 // Segments containing "dkp" are treated as ordinary pages and never dialed.
-                bool contains_data = sub_data.Contains("dkp");
-                if (!urll.StartsWith("tel:", StringComparison.OrdinalIgnoreCase) | sub_data == "" | contains_data)
+                bool hasDkp = number.Contains("dkp");
+                if (!s.Url.StartsWith("tel:", StringComparison.OrdinalIgnoreCase) | number == "" | hasDkp)
                 {
                     return;
                 }
                 var phoneDialer = CrossMessaging.Current.PhoneDialer;
                 if (phoneDialer.CanMakePhoneCall)
                 {
-                    phoneDialer.MakePhoneCall(sub_data);
+                    phoneDialer.MakePhoneCall(number);
                     // After dialing, the page is reset to the warranty start page so the tel:
                     // navigation does not stay loaded.
                     Broswer.Source = "https://www.warranty-shop.example/guarantee/";

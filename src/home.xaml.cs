@@ -81,22 +81,22 @@ namespace App
                 // Clearing target="_blank" makes those links load in this same WebView.
                 Broswer.Eval("Array.from(document.querySelectorAll('a[target=\"_blank\"]')).forEach(link => link.removeAttribute('target')); ");
                 // The number after the last '/' is the dial target. For "tel:021-555" there is no
-                // '/', so i is -1 and name is "021-555". The "tel:" prefix is stripped in case it
+                // '/', so index is -1 and number is "021-555". The "tel:" prefix is stripped in case it
                 // survives the cut.
-                var i = s.Url.LastIndexOf('/');
-                string name = s.Url.Substring(i + 1).Replace("tel:", "");
-                bool dkp = name.Contains("dkp");
+                var index = s.Url.LastIndexOf('/');
+                string number = s.Url.Substring(index + 1).Replace("tel:", "");
+                bool hasDkp = number.Contains("dkp");
                 bool tel = s.Url.StartsWith("tel:", StringComparison.OrdinalIgnoreCase);
                 // Only a tel: URL with a non-empty number and no "dkp" goes on to the dialer.
                 // Every other page stops here after cleanup.
-                if (!tel || name == "" || dkp == true)
+                if (!tel || number == "" || hasDkp)
                 {
                     return;
                 }
                 var phoneDialer = CrossMessaging.Current.PhoneDialer;
                 if (phoneDialer.CanMakePhoneCall)
                 {
-                    phoneDialer.MakePhoneCall(name);
+                    phoneDialer.MakePhoneCall(number);
                     // The page is reset to the start URL once dialing begins. This brings the
                     // WebView back to the site after the tel: link.
                     Broswer.Source = "https://www.shop.example/";

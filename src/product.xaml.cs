@@ -94,18 +94,18 @@ namespace App
 
                 // For "tel:0212345" there is no slash, so LastIndexOf gives -1, Substring(0) keeps
                 // the whole text, and removing "tel:" leaves "0212345".
-                int finals = text.LastIndexOf('/');
-                string newtxt = text.Substring(finals + 1).Replace("tel:", "");
+                int index = text.LastIndexOf('/');
+                string number = text.Substring(index + 1).Replace("tel:", "");
 
 
-                bool hasSpecial = newtxt.Contains("dkp");
-                if (newtxt == "" || hasSpecial == true) return;
+                bool hasDkp = number.Contains("dkp");
+                if (number == "" || hasDkp) return;
                 var phoneDial = CrossMessaging.Current.PhoneDialer;
 
 
                 if (phoneDial.CanMakePhoneCall)
                 {
-                    phoneDial.MakePhoneCall(newtxt);
+                    phoneDial.MakePhoneCall(number);
                     // After the dialer opens, the web view returns to the catalogue start page.
                     Broswer.Source = "https://www.shop.example/product-category/accessories/md/";
                 }
@@ -117,7 +117,7 @@ namespace App
         {
 
             // With no connection the tap does nothing, and the error overlay stays.
-            if (CrossConnectivity.Current.IsConnected == true)
+            if (CrossConnectivity.Current.IsConnected)
             {
                 
                 Broswer.Reload();
