@@ -101,10 +101,6 @@ namespace App
                     // WebView back to the site after the tel: link.
                     Broswer.Source = "https://www.shop.example/";
                 }
-                else
-                {
-
-                }
 
             }
         }

@@ -167,7 +167,7 @@ namespace App {
         phoneDialer.MakePhoneCall("02100000002");
 
     }
-        private void TapGestureRecognizer_Tapped_Policy(object sender, System.EventArgs e) {
+        private void TapGestureRecognizer_Tapped_Instagram(object sender, System.EventArgs e) {
             Launcher.OpenAsync("https://www.instagram.com/peldania");
         }
     }
